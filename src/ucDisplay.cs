@@ -13,8 +13,7 @@ namespace NetWiCoDisplay
         /// </summary>
         public int DisplayValue = 0;
         /// <summary>
-        /// Holds the reading that preceded the latest stable one, because it is copied from
-        /// DisplayValue before DisplayValue is overwritten.
+        /// The latest stable reading.
         /// </summary>
         public int StandStillValue = 0;
         public bool IsStandStill = false;
@@ -172,7 +171,7 @@ namespace NetWiCoDisplay
                     // Only stable readings are passed to the file output.
                     fileOutput.SetLastValue(Convert.ToInt32(value));
 
-                    StandStillValue= DisplayValue;
+                    StandStillValue= value;
                     lblDisplay.ForeColor = Color.Black;
                 }
                 else
@@ -256,9 +255,9 @@ namespace NetWiCoDisplay
                         for (i = 0; i < val.Length; i++)
                             InvokeDisplayMessage(val[i].ToString(), true, false, false, "");
 
-                        // The next query starts at the local time of this read, not at the newest
-                        // returned timestamp.
-                        lastReadHistoryTime = DateTime.Now;
+                        // The next query starts at the newest returned timestamp.
+                        if (timeVal.Length > 0)
+                            lastReadHistoryTime = timeVal[timeVal.Length - 1];
                     }
                     else
                         InvokeDisplayMessage("Err", true, true, false, "");
