@@ -7,12 +7,9 @@ using System.Text;
 namespace NetWiCoLib
 {
     /// <summary>
-    /// Asks the NetWiCo server over UDP for a scale's reading or its recorded history. Requests
-    /// and answers are single UTF-8 text datagrams:
-    /// "GET netId" is answered "VAL netId value s|m|e name" (s: stand-still, m: moving, e: the
-    /// scale does not answer the server) or "UNKNOWN netId";
-    /// "HIST netId ticks" is answered "HIST netId ticks:value ..." with the readings recorded
-    /// after ticks, oldest first, or "UNKNOWN netId".
+    /// Asks the NetWiCo server over UDP for a scale's reading or its recorded history, one UTF-8
+    /// text datagram each way: "GET netId" and "HIST netId ticks", as the protocol at the top of
+    /// the stand-in server (stubs/NetWiCoServer/Server.cs) describes.
     /// </summary>
     public class NetWiCoUDPClient
     {
