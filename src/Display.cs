@@ -144,6 +144,9 @@ namespace NetWiCoDisplay
                         _addRowsOnly = true;
                     }
                 }
+                else
+                    while (tlpOutput.ColumnStyles.Count > 1)
+                        tlpOutput.ColumnStyles.RemoveAt(1);
 
                 //přidat řádky
                 int initCol = (int)tlpOutput.ColumnStyles.Count;

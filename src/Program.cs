@@ -14,8 +14,8 @@ namespace NetWiCoDisplay
         [STAThread]
         static void Main(string[] args)
         {
-            // A named mutex allows only one display per session; the mutex variable is what keeps
-            // it alive while the program runs.
+            // A named mutex allows only one display per session; GC.KeepAlive at the end keeps it
+            // alive while the program runs.
             Mutex mutex = new Mutex(true, "NetWiCoDisplayInstance", out bool isCreatedNew);
             if (!isCreatedNew)
             {
@@ -33,6 +33,7 @@ namespace NetWiCoDisplay
             Display display = new Display(false);
             if (!display.Error)
                 Application.Run(display);
+            GC.KeepAlive(mutex);
         }
     }
 }

@@ -101,8 +101,8 @@ namespace NetWiCoDisplay
 
 
 
-            // The configuration and clients are set up before the labels exist; nothing here
-            // touches a label, so that order is harmless.
+            // The configuration and clients are set up before the labels exist; a multicast
+            // datagram touches them only once the handle exists, so that order is harmless.
             InitializeComponent();
         }
 
@@ -267,7 +267,10 @@ namespace NetWiCoDisplay
 
         private void client_AfterReceive(object sender, EventArgs e)
         {
-            InvokeDisplayMessage(multicastClient.Message, true, false, false,"");
+            // A datagram that arrives before the window exists is dropped: without a handle there
+            // is nothing to marshal to, and the labels may not exist yet.
+            if (IsHandleCreated)
+                InvokeDisplayMessage(multicastClient.Message, true, false, false,"");
         }
 
         private void ucDisplay_Load(object sender, EventArgs e)

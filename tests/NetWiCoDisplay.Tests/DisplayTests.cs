@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using NetWiCoDisplay;
+using NetWiCoLib;
 using NetWiCoServer;
 using Xunit;
 
@@ -199,6 +200,17 @@ namespace NetWiCoDisplay.Tests
         {
             server = new Server(Port, "239.1.2.3", Port + 1);
             WriteClient(1, "UdpMulticast", String.Format("MulticastIpAddress=239.1.2.3\nMulticastUdpPort={0}", Port + 1));
+
+            // A cell listens from its constructor on, but takes no datagram before its window exists.
+            IniReader reader = new IniReader();
+            reader.ReadFromIniFiles("client?.ini", "SerialPort");
+            using (ucDisplay early = new ucDisplay(reader.Data[0], true, true))
+            {
+                server.Handle("1 77 s");
+                Thread.Sleep(300);
+                Assert.Equal(0, early.DisplayValue);
+            }
+
             Open();
             server.Handle("1 88 s");
             WaitForCell(0, "88", Color.Black);
