@@ -149,7 +149,7 @@ namespace NetWiCoDisplay
                         tlpOutput.ColumnStyles.RemoveAt(1);
 
                 //přidat řádky
-                int initCol = (int)tlpOutput.ColumnStyles.Count;
+                int initCol = tlpOutput.ColumnStyles.Count;
                 if (_addRowsOnly)
                 {
                     for (int i = 1; i < iniReader.Data.Length; i += 1)
@@ -159,7 +159,7 @@ namespace NetWiCoDisplay
                 {
                     // Adds a row for each further group of initCol scales; with 3 columns and 7
                     // scales it adds rows at 3 and 6, giving 3 rows.
-                    for (int i = (int)tlpOutput.ColumnStyles.Count; i < iniReader.Data.Length; i += initCol)
+                    for (int i = tlpOutput.ColumnStyles.Count; i < iniReader.Data.Length; i += initCol)
                         tlpOutput.RowStyles.Add(new RowStyle());
                 }
         
@@ -172,7 +172,7 @@ namespace NetWiCoDisplay
 
                 // Each column takes 162 pixels plus 15 for the frame; 3 columns give 501 pixels,
                 // capped at the screen width, which then enables scrolling.
-                int width = 162 * (int)initCol + 15;
+                int width = 162 * initCol + 15;
                 if (width > Screen.PrimaryScreen.Bounds.Width)
                 {
                     fullWidth = true;
@@ -180,7 +180,7 @@ namespace NetWiCoDisplay
                 }
 
                 // Each row takes 70 pixels plus 30 for the caption; 3 rows give 240 pixels.
-                int height = (int)tlpOutput.RowStyles.Count * 70 + 30;
+                int height = tlpOutput.RowStyles.Count * 70 + 30;
                 if (height > Screen.PrimaryScreen.Bounds.Height)
                 {
                     fullHeight = true;
