@@ -188,8 +188,7 @@ namespace NetWiCoDisplay
                 }
 
 
-                Size size = new System.Drawing.Size(width, height);
-                this.Size = size;
+                this.Size = new Size(width, height);
 
 
 
@@ -251,9 +250,6 @@ namespace NetWiCoDisplay
 
         private void Display_Move(object sender, EventArgs e)
         {
-            if (this == null)
-                return;
-
             if (WindowState == FormWindowState.Minimized)
             {
                 // Minimizing hides the window entirely; the tray icon's double click brings it
