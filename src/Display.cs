@@ -230,7 +230,7 @@ namespace NetWiCoDisplay
 
         private void toolStripMenuItemSub_Click(object sender, EventArgs e)
         {
-            // Close the form, which closes the application.)
+            // Close the form, which closes the application.
             WindowState = FormWindowState.Minimized;
             // Minimizing first makes the FormClosing handler let the close through and save the
             // position instead of cancelling it.
@@ -260,7 +260,7 @@ namespace NetWiCoDisplay
             {
                 if (WindowState == FormWindowState.Normal)
                 {
-                    //взять координаты окна и установить как умолчательные
+                    //vzít souřadnice okna a nastavit je jako výchozí
                     lastXLocation = Location.X;
                     lastYLocation = Location.Y;
                 }
