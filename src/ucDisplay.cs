@@ -141,7 +141,7 @@ namespace NetWiCoDisplay
         {
             IsStandStill = standStill;
             // A communication error counts as an error whatever isErr says.
-            IsError = (isComErr ? true : isErr);
+            IsError = isComErr || isErr;
             Int32 value = default(Int32);
 
             if (_showNames)
@@ -169,7 +169,7 @@ namespace NetWiCoDisplay
                 if (IsStandStill)
                 {
                     // Only stable readings are passed to the file output.
-                    fileOutput.SetLastValue(Convert.ToInt32(value));
+                    fileOutput.SetLastValue(value);
 
                     StandStillValue= value;
                     lblDisplay.ForeColor = Color.Black;
@@ -217,7 +217,6 @@ namespace NetWiCoDisplay
             Int32[] val = null;
             DateTime[] timeVal = null;
 
-            string displayVal = "0";
             Int32 i;
 
             switch (_config.Client.Medium)
@@ -240,8 +239,7 @@ namespace NetWiCoDisplay
                     // shown, never an out-of-range access.
                     if (fileOutput.GetLastValues(out val) && (val.Length > _config.Output.ValuesInFileIndex))
                     {
-                        displayVal = val[_config.Output.ValuesInFileIndex].ToString();
-                        InvokeDisplayMessage(displayVal, true, false, false, "");
+                        InvokeDisplayMessage(val[_config.Output.ValuesInFileIndex].ToString(), true, false, false, "");
                     }
                     else
                         InvokeDisplayMessage("Err", true, true, false, "");
