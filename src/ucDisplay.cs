@@ -210,9 +210,9 @@ namespace NetWiCoDisplay
         /// <summary>
         /// handler pro časovač pro čtení
         /// </summary>
-        /// <param name="o1"></param>
-        /// <param name="e1"></param>
-        private void timer_Tick(object o1, EventArgs e1)
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void timer_Tick(object sender, EventArgs e)
         {
             Int32[] val = null;
             DateTime[] timeVal = null;
