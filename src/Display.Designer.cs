@@ -42,7 +42,7 @@ namespace NetWiCoDisplay
             this.tlpOutput = new System.Windows.Forms.TableLayoutPanel();
             this.displayIcon = new System.Windows.Forms.NotifyIcon(this.components);
             this.cmsDisplay = new System.Windows.Forms.ContextMenuStrip(this.components);
-            this.toolStripMenuItem1 = new System.Windows.Forms.ToolStripMenuItem();
+            this.tsmiClose = new System.Windows.Forms.ToolStripMenuItem();
             this.cmsDisplay.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -69,21 +69,21 @@ namespace NetWiCoDisplay
             this.displayIcon.Icon = ((System.Drawing.Icon)(resources.GetObject("displayIcon.Icon")));
             this.displayIcon.Text = "Váha";
             this.displayIcon.Visible = true;
-            this.displayIcon.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.notifyIcon1_MouseDoubleClick);
+            this.displayIcon.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.displayIcon_MouseDoubleClick);
             // 
             // cmsDisplay
             // 
             this.cmsDisplay.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.toolStripMenuItem1});
-            this.cmsDisplay.Name = "cmdDisplay";
+            this.tsmiClose});
+            this.cmsDisplay.Name = "cmsDisplay";
             this.cmsDisplay.ShowCheckMargin = true;
             this.cmsDisplay.Size = new System.Drawing.Size(169, 26);
             // 
-            // toolStripMenuItem1
+            // tsmiClose
             // 
-            this.toolStripMenuItem1.Name = "toolStripMenuItem1";
-            this.toolStripMenuItem1.Size = new System.Drawing.Size(168, 22);
-            this.toolStripMenuItem1.Text = "Zavřít displej";
+            this.tsmiClose.Name = "tsmiClose";
+            this.tsmiClose.Size = new System.Drawing.Size(168, 22);
+            this.tsmiClose.Text = "Zavřít displej";
             // 
             // Display
             // 
@@ -117,6 +117,6 @@ namespace NetWiCoDisplay
         private TableLayoutPanel tlpOutput;
         private NotifyIcon displayIcon;
         private ContextMenuStrip cmsDisplay;
-        private ToolStripMenuItem toolStripMenuItem1;
+        private ToolStripMenuItem tsmiClose;
     }
 }

@@ -223,12 +223,12 @@ namespace NetWiCoDisplay
 
 
                 // The tray menu's first item is its close command.
-                cmsDisplay.Items[0].Click += new EventHandler(toolStripMenuItemSub_Click);
+                cmsDisplay.Items[0].Click += new EventHandler(tsmiClose_Click);
             }
 
         }
 
-        private void toolStripMenuItemSub_Click(object sender, EventArgs e)
+        private void tsmiClose_Click(object sender, EventArgs e)
         {
             // Close the form, which closes the application.
             WindowState = FormWindowState.Minimized;
@@ -237,7 +237,7 @@ namespace NetWiCoDisplay
             Close();
         }
 
-        private void notifyIcon1_MouseDoubleClick(object sender, MouseEventArgs e)
+        private void displayIcon_MouseDoubleClick(object sender, MouseEventArgs e)
         {
             if (WindowState == FormWindowState.Minimized)
             {
