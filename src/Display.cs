@@ -41,12 +41,12 @@ namespace NetWiCoDisplay
             }
             catch (IniFileParseException ex)
             {
-                MessageBox.Show(String.Format("{0}", ex.Message), "Chyba konfigurace", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(ex.Message, "Chyba konfigurace", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 _error = true;
             }
             catch (IniFileNotFoundException ex)
             {
-                MessageBox.Show(String.Format("{0}", ex.Message), "Soubor nenalezen", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(ex.Message, "Soubor nenalezen", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 _error = true;
             }
             catch (Exception err)
